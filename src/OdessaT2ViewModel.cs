@@ -110,7 +110,7 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
         private void DeviceEventsClient_OnDefaultChanged(Device device, string defaultDeviceName, string routedDeviceName)
         {
             RzLogger.Info($"Odessa DeviceEventsClient_OnDefaultChanged: {device} default: {defaultDeviceName}" +
-                $"routed: {routedDeviceName}");
+                $" routed: {routedDeviceName}");
             if (device.Product_ID == ApplicationSetting._instance.CurrentDevice.Product_ID)
             {
                 CheckIfTHXSpatialEndPointToBeSet();
@@ -234,13 +234,13 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
                 TabSelectionChanged();
             }
         }
-        public AudioSpatialDemoControlViewModel AudioSpatialDemoControlDataContext
+        public AudioSpatialDemoControlViewModel.AudioSpatialDemoControlViewModel AudioSpatialDemoControlDataContext
         {
             get { return audioSpatialDemoControlDataContext; }
             set
             {
                 audioSpatialDemoControlDataContext = value;
-                OnPropertyChanged<AudioSpatialDemoControlViewModel>(nameof(AudioSpatialDemoControlDataContext));
+                OnPropertyChanged<AudioSpatialDemoControlViewModel.AudioSpatialDemoControlViewModel>(nameof(AudioSpatialDemoControlDataContext));
             }
         }
         public VolumeControlVM VolumeDataContext
@@ -457,7 +457,7 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
         }
       
         private readonly SynchronizationContext _uiContext;
-        private AudioSpatialDemoControlViewModel audioSpatialDemoControlDataContext;
+        private AudioSpatialDemoControlViewModel.AudioSpatialDemoControlViewModel audioSpatialDemoControlDataContext;
         private BrightnessModel brightnessDataContext;
         private LightingModel lightingDataContext;
 

@@ -1,0 +1,6 @@
+namespace Ixtelin.Synapse3.EqualizerControlViewModel
+{
+    public class MicrophoneEqualizerControlVM : EqualizerControlVM
+    {
+    }
+}
