@@ -145,9 +145,15 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
             var currentDevice = defaultAudioDevice.AudioDeviceList.
                  Where(t => t.Value.LinkedPID == (int)deviceInfo.Product_ID).
                  FirstOrDefault().Value;
-            defaultDevice = defaultAudioDevice.AudioDeviceList.
+            // Without the headset's entry or its spatial endpoint there is nothing to set, so
+            // both warnings stay hidden.
+            defaultDevice = currentDevice == null ? null : defaultAudioDevice.AudioDeviceList.
                Where(t => t.Value.EndpointID == currentDevice.VADID).
                FirstOrDefault().Value;
+            if (defaultDevice == null)
+            {
+                return;
+            }
             // The spatial endpoint is the system default. What happens next depends on where its
             // output is routed.
             if(defaultDevice.EndpointID == defaultAudioDevice.DefaultDeviceID)
@@ -177,7 +183,7 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
                         Where(t => t.Value.EndpointID == 
                         defaultAudioDevice.RoutedDeviceID).
                        FirstOrDefault().Value;
-                    RoutedDevice = defaultEndPoint.EndpointName;
+                    RoutedDevice = defaultEndPoint?.EndpointName;
                 }
             }
             else
@@ -191,11 +197,16 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
 
         /// <summary>
         /// Makes the spatial endpoint found by CheckIfTHXSpatialEndPointToBeSet the system default.
-        /// It needs that method to have set defaultDevice first. The warnings are cleared only when
-        /// the service reports success, but the pop-up closes either way.
+        /// Until that method has found defaultDevice, nothing is sent. The warnings are cleared only
+        /// when the service reports success, but the pop-up closes either way.
         /// </summary>
         private async void SetDefaultTHXSpatialAudio(object obj)
         {
+            if (defaultDevice == null)
+            {
+                IsSetTHXSpatialPopUpOpen = false;
+                return;
+            }
             DefaultAudioDeviceV2 defaultAudio = new DefaultAudioDeviceV2()
             {
                 Device = UtilityFunctions.ConvertDevice(deviceInfo),
@@ -957,11 +968,11 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
                 {
                     GetProfileList.Add(beatriceProfile);
                     GetProfileList = ProfileComparer.Sort(GetProfileList);
-                });
 
-                IsCallFromUI = false;
-                SelectedProfile = beatriceProfile;
-                IsCallFromUI = true;
+                    IsCallFromUI = false;
+                    SelectedProfile = beatriceProfile;
+                    IsCallFromUI = true;
+                });
                 LoadLightingTab?.Invoke();
             });
         }
@@ -1032,10 +1043,10 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
                 {
                     GetProfileList.Add(beatriceProfile);
                     GetProfileList = ProfileComparer.Sort(GetProfileList);
+                    IsCallFromUI = false;
+                    SelectedProfile = beatriceProfile;
+                    IsCallFromUI = true;
                 });
-                IsCallFromUI = false;
-                SelectedProfile = beatriceProfile;
-                IsCallFromUI = true;
                 LoadLightingTab?.Invoke();
             });
         }
@@ -1059,11 +1070,14 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
                 }
 
                 OdessaT2Profile profileToBeRenamed = SelectedProfile;
+                string oldName = profileToBeRenamed.DeviceProfile.Name;
                 profileToBeRenamed.DeviceProfile.Name = newName;
                 profileToBeRenamed.ProfileNameLocal = newName;
 
                 if (!profileControllerClient.Rename(profileToBeRenamed.DeviceProfile))
                 {
+                    profileToBeRenamed.DeviceProfile.Name = oldName;
+                    profileToBeRenamed.ProfileNameLocal = oldName;
                     SetBusyAnimationVisibility(false);
                     return;
                 }
