@@ -535,7 +535,7 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
             deviceEventsClient.OnProfileChanged +=
                 new DeviceEventsClient.OnProfileSwitch(DeviceEventsClient_OnProfileChanged);
             deviceEventsClient.OnDefaultChanged += DeviceEventsClient_OnDefaultChanged;
-            deviceEventsClient.OnEventResetOnboardMemChanged += Dec_OnEventResetOnboardMemChanged;
+            deviceEventsClient.OnEventResetOnboardMemChanged += DeviceEventsClient_OnEventResetOnboardMemChanged;
             // The async void check starts here and is not awaited. The warnings may appear after
             // the constructor returns.
             CheckIfTHXSpatialEndPointToBeSet();
@@ -545,7 +545,7 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
         /// The device's memory reset can change its profiles, so the list is reloaded on the
         /// dispatcher thread that owns the collection.
         /// </summary>
-        private void Dec_OnEventResetOnboardMemChanged(Contract.Common.Device device, bool success)
+        private void DeviceEventsClient_OnEventResetOnboardMemChanged(Contract.Common.Device device, bool success)
         {
             if (device.Product_ID == ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Product_ID)
             {
@@ -793,7 +793,7 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
         {
             deviceEventsClient.OnProfileChanged -= new DeviceEventsClient.OnProfileSwitch(this.DeviceEventsClient_OnProfileChanged);
             deviceEventsClient.OnDefaultChanged -= DeviceEventsClient_OnDefaultChanged;
-            deviceEventsClient.OnEventResetOnboardMemChanged -= Dec_OnEventResetOnboardMemChanged;
+            deviceEventsClient.OnEventResetOnboardMemChanged -= DeviceEventsClient_OnEventResetOnboardMemChanged;
 
             profileControllerClient?.Dispose();
             profileControllerClient = null;
@@ -838,7 +838,7 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
 
             DeviceInfo deviceInfo = ApplicationSetting.GetApplicationSettingInstance().CurrentDevice;
             List<Profile> profileList = profileControllerClient.GetProfilesByDeviceHandle(deviceInfo.Handle);
-            Profile selectedProfileGetter = profileControllerClient.GetActiveProfileByDeviceHandle(deviceInfo.Handle);
+            Profile activeProfile = profileControllerClient.GetActiveProfileByDeviceHandle(deviceInfo.Handle);
 
             PutOnUiThread(() =>
             {
@@ -851,7 +851,7 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
                 GetProfileList = ProfileComparer.Sort(GetProfileList);
                 // If the service's active profile is not in the list, this assigns null. The
                 // setter then returns early, as long as a profile is already selected.
-                SelectedProfile = GetProfileList.FirstOrDefault(t => t.DeviceProfile.ProfileId == selectedProfileGetter.ProfileId);
+                SelectedProfile = GetProfileList.FirstOrDefault(t => t.DeviceProfile.ProfileId == activeProfile.ProfileId);
 
                 SetBusyAnimationVisibility(false);
             });
@@ -879,7 +879,7 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
                     SetBusyAnimationVisibility(true);
                     DeviceInfo deviceInfo = ApplicationSetting.GetApplicationSettingInstance().CurrentDevice;
                     List<Profile> profileList = profileControllerClient.GetProfilesByDeviceHandle(deviceInfo.Handle);
-                    Profile selectedProfileGetter = profileControllerClient.GetActiveProfileByDeviceHandle(deviceInfo.Handle);
+                    Profile activeProfile = profileControllerClient.GetActiveProfileByDeviceHandle(deviceInfo.Handle);
                     
                     PutOnUiThread(() =>
                     {
@@ -888,12 +888,12 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
                         // objects.
                         foreach (Profile profile in profileList.Except(GetProfileList.Select(x => x.DeviceProfile)).ToList())
                         {
-                            OdessaT2Profile brabusProfile = new OdessaT2Profile(profile);
-                            GetProfileList.Add(brabusProfile);
+                            OdessaT2Profile listProfile = new OdessaT2Profile(profile);
+                            GetProfileList.Add(listProfile);
                         }
 
                         GetProfileList = ProfileComparer.Sort(GetProfileList);
-                        SelectedProfile = GetProfileList.FirstOrDefault(t => t.DeviceProfile.ProfileId == selectedProfileGetter.ProfileId);
+                        SelectedProfile = GetProfileList.FirstOrDefault(t => t.DeviceProfile.ProfileId == activeProfile.ProfileId);
 
                     });
                     if (SelectedProfile != null)
@@ -955,22 +955,22 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
             Task.Run(() =>
             {
                 SetBusyAnimationVisibility(true);
-                Device deviceID = UtilityFunctions.ConvertDevice(ApplicationSetting.GetApplicationSettingInstance().CurrentDevice);
-                Profile newProfile = profileControllerClient.Add(deviceID);
+                Device device = UtilityFunctions.ConvertDevice(ApplicationSetting.GetApplicationSettingInstance().CurrentDevice);
+                Profile newProfile = profileControllerClient.Add(device);
                 if (string.IsNullOrEmpty(newProfile.Name))
                 {
                     SetBusyAnimationVisibility(false);
                     return;
                 }
 
-                OdessaT2Profile beatriceProfile = new OdessaT2Profile(newProfile);
+                OdessaT2Profile listProfile = new OdessaT2Profile(newProfile);
                 PutOnUiThread(() =>
                 {
-                    GetProfileList.Add(beatriceProfile);
+                    GetProfileList.Add(listProfile);
                     GetProfileList = ProfileComparer.Sort(GetProfileList);
 
                     IsCallFromUI = false;
-                    SelectedProfile = beatriceProfile;
+                    SelectedProfile = listProfile;
                     IsCallFromUI = true;
                 });
                 LoadLightingTab?.Invoke();
@@ -994,8 +994,8 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
                     return;
                 }
 
-                Device deviceID = UtilityFunctions.ConvertDevice(ApplicationSetting.GetApplicationSettingInstance().CurrentDevice);
-                Profile activeProfile = profileControllerClient.GetActiveProfileByDeviceHandle(deviceID.Handle);
+                Device device = UtilityFunctions.ConvertDevice(ApplicationSetting.GetApplicationSettingInstance().CurrentDevice);
+                Profile activeProfile = profileControllerClient.GetActiveProfileByDeviceHandle(device.Handle);
                 // An empty name for the active profile stops the update, and the deleted entry
                 // then stays in the list.
                 if (string.IsNullOrEmpty(activeProfile.Name))
@@ -1038,13 +1038,13 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
                     return;
                 }
 
-                OdessaT2Profile beatriceProfile = new OdessaT2Profile(duplicateProfile);
+                OdessaT2Profile listProfile = new OdessaT2Profile(duplicateProfile);
                 PutOnUiThread(() =>
                 {
-                    GetProfileList.Add(beatriceProfile);
+                    GetProfileList.Add(listProfile);
                     GetProfileList = ProfileComparer.Sort(GetProfileList);
                     IsCallFromUI = false;
-                    SelectedProfile = beatriceProfile;
+                    SelectedProfile = listProfile;
                     IsCallFromUI = true;
                 });
                 LoadLightingTab?.Invoke();
@@ -1116,13 +1116,13 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
         /// Send blocks until the UI thread has applied the change, so the indicator's state is in
         /// order with the work that follows on the background thread.
         /// </summary>
-        private void SetBusyAnimationVisibility(bool showBusyAnmination)
+        private void SetBusyAnimationVisibility(bool showBusyAnimation)
         {
             if (_uiContext != null && _busyCheckBox != null)
             {
                 _uiContext.Send(t =>
                 {
-                    _busyCheckBox.Visibility = showBusyAnmination ? Visibility.Visible : Visibility.Collapsed;
+                    _busyCheckBox.Visibility = showBusyAnimation ? Visibility.Visible : Visibility.Collapsed;
                 }, null);
             }
         }
