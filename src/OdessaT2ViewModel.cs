@@ -241,7 +241,7 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
             set
             {
                 selectedTabIndex = value;
-                OnPropertyChanged<int>(nameof(OdessaT2ViewModel.SelectedTabIndex));
+                OnPropertyChanged<int>(nameof(SelectedTabIndex));
                 TabSelectionChanged();
             }
         }
@@ -278,7 +278,7 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
             set
             {
                 hapticsDataContext = value;
-                OnPropertyChanged(nameof(OdessaT2ViewModel.HapticsDataContext));
+                OnPropertyChanged(nameof(HapticsDataContext));
             }
         }
         public AudioCalibrationV2VM AudioCalibrationDataContext
@@ -532,8 +532,7 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
             // The events client comes from getInstance and is shared. The handlers added here keep
             // this view model reachable and firing until Unloaded removes them.
             deviceEventsClient = DeviceEventsClient.getInstance();
-            deviceEventsClient.OnProfileChanged +=
-                new DeviceEventsClient.OnProfileSwitch(DeviceEventsClient_OnProfileChanged);
+            deviceEventsClient.OnProfileChanged += DeviceEventsClient_OnProfileChanged;
             deviceEventsClient.OnDefaultChanged += DeviceEventsClient_OnDefaultChanged;
             deviceEventsClient.OnEventResetOnboardMemChanged += DeviceEventsClient_OnEventResetOnboardMemChanged;
             // The async void check starts here and is not awaited. The warnings may appear after
@@ -545,7 +544,7 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
         /// The device's memory reset can change its profiles, so the list is reloaded on the
         /// dispatcher thread that owns the collection.
         /// </summary>
-        private void DeviceEventsClient_OnEventResetOnboardMemChanged(Contract.Common.Device device, bool success)
+        private void DeviceEventsClient_OnEventResetOnboardMemChanged(Device device, bool success)
         {
             if (device.Product_ID == ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Product_ID)
             {
@@ -791,7 +790,7 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
         /// </summary>
         public virtual void Unloaded(object obj)
         {
-            deviceEventsClient.OnProfileChanged -= new DeviceEventsClient.OnProfileSwitch(this.DeviceEventsClient_OnProfileChanged);
+            deviceEventsClient.OnProfileChanged -= DeviceEventsClient_OnProfileChanged;
             deviceEventsClient.OnDefaultChanged -= DeviceEventsClient_OnDefaultChanged;
             deviceEventsClient.OnEventResetOnboardMemChanged -= DeviceEventsClient_OnEventResetOnboardMemChanged;
 
@@ -925,13 +924,7 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
             }
 
             ApplicationSetting._instance.ActiveProfile = SelectedProfile.DeviceProfile;
-            // The object built here is replaced on the next line. What is sent to the service is
-            // always the selected profile's own DeviceProfile.
-            Profile profile = new Profile
-            {
-                Device = UtilityFunctions.ConvertDevice(ApplicationSetting.GetApplicationSettingInstance().CurrentDevice)
-            };
-            profile = SelectedProfile.DeviceProfile;
+            Profile profile = SelectedProfile.DeviceProfile;
             if (IsCallFromUI)
             {
                 await Task.Run(() =>

@@ -13,7 +13,7 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
         {
             // Null or empty input comes back as the same instance; otherwise a new collection is
             // returned, so callers must rebind to the result.
-            return collection != null && collection.Any<OdessaT2Profile>() ?
+            return collection != null && collection.Any() ?
                 new ObservableCollection<OdessaT2Profile>(collection.OrderBy(o => o.ProfileNameLocal)) :
                 collection;
         }
