@@ -305,7 +305,7 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
             set
             {
                 bassBosstDataContext = value;
-                OnPropertyChanged<VolumeControlVM>(nameof(BassBosstDataContext));
+                OnPropertyChanged<SoundBassBoostVM>(nameof(BassBosstDataContext));
             }
         }
         public VoiceClarityVM VoiceClarityDataContext
@@ -314,7 +314,7 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
             set
             {
                 voiceClarityDataContext = value;
-                OnPropertyChanged<VolumeControlVM>("VoiceClarityDataContext");
+                OnPropertyChanged<VoiceClarityVM>("VoiceClarityDataContext");
             }
         }
         public SoundNormalizationControlVM SoundNormalizationDataContext
@@ -323,7 +323,7 @@ namespace Ixtelin.Synapse3.OdessaT2ViewModel
             set
             {
                 soundNormalizationDataContext = value;
-                OnPropertyChanged<VolumeControlVM>("SoundNormalizationDataContext");
+                OnPropertyChanged<SoundNormalizationControlVM>("SoundNormalizationDataContext");
             }
         }
         public MicVolumeControlVM MicVolumeDataContext
